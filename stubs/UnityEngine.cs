@@ -26,7 +26,6 @@ namespace UnityEngine
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
         public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
         public static Vector2 operator *(Vector2 a, float f) => new Vector2(a.x * f, a.y * f);
-        public override string ToString() => $"({x:0.00}, {y:0.00})";
     }
 
     public struct Vector3
@@ -37,7 +36,6 @@ namespace UnityEngine
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
         public static Vector3 operator *(Vector3 a, float f) => new Vector3(a.x * f, a.y * f, a.z * f);
-        public override string ToString() => $"({x:0.00}, {y:0.00}, {z:0.00})";
     }
 
     public class GameObject
@@ -84,9 +82,7 @@ namespace UnityEngine
         public T GetComponent<T>() => gameObject.GetComponent<T>();
     }
 
-    public class Behaviour : Component { }
-
-    public class MonoBehaviour : Behaviour
+    public class MonoBehaviour : Component
     {
         internal bool started;
 
@@ -112,7 +108,7 @@ namespace UnityEngine
         public float gravityScale = 1;
     }
 
-    public class Collider2D : Behaviour { }
+    public class Collider2D : Component { }
 
     public class Collision2D
     {
@@ -120,7 +116,7 @@ namespace UnityEngine
         public GameObject gameObject { get; }
     }
 
-    public class Animator : Behaviour
+    public class Animator : Component
     {
         private readonly Dictionary<string, bool> parameters = new Dictionary<string, bool>();
         public void SetTrigger(string name) => parameters[name] = true;
@@ -128,7 +124,7 @@ namespace UnityEngine
         public bool GetBool(string name) => parameters.GetValueOrDefault(name);
     }
 
-    public class AudioSource : Behaviour
+    public class AudioSource : Component
     {
         public float pitch = 1;
         public bool isPlaying;
@@ -236,7 +232,7 @@ namespace UnityEngine
 
 namespace UnityEngine.UI
 {
-    public class Text : Behaviour
+    public class Text : Component
     {
         public string text;
     }
