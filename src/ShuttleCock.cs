@@ -50,7 +50,7 @@ public class ShuttleCock : MonoBehaviour
         if (rb.velocity.x > 1) {
             rb.velocity -= Vector2.right * Time.deltaTime;
         }
-        else if (rb.velocity.x < 1)
+        else if (rb.velocity.x < -1)
         {
             rb.velocity -= Vector2.left * Time.deltaTime;
         }

@@ -196,6 +196,10 @@ public class GameTests
         }
         var v = c.shuttle.GetComponent<Rigidbody2D>().velocity;
         Assert.Equal(Math.Atan2(v.y, v.x) * 180 / Math.PI, c.shuttle.transform.eulerAngles.z, 2);
+        // The drag slows only a shuttle faster than 1 sideways, so a slow one keeps its x speed.
+        c.shuttle.GetComponent<Rigidbody2D>().velocity = new Vector2(0.5f, 5);
+        Engine.Step();
+        Assert.Equal(0.5f, c.shuttle.GetComponent<Rigidbody2D>().velocity.x);
     }
 
     // Job 7
