@@ -1,4 +1,4 @@
-// One test per job of ../shared/jobs.md through the court that example/ builds, then the branches
+// One test per job of the game through the court that example/ builds, then the branches
 // that the jobs rest on. The stand-in's state is static, so every test starts from a fresh court.
 using System;
 using UnityEngine;
@@ -31,7 +31,7 @@ public class GameTests
 
     private void Touch(GameObject with) => c.shuttle.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D(with));
 
-    // Job 1
+    // Player controls
     [Fact]
     public void LeftPlayerRunsWhileDIsHeldAndGoesBackWhenReleased()
     {
@@ -57,7 +57,7 @@ public class GameTests
         Assert.False(c.p2.swinganim.GetBool("swing"));
     }
 
-    // Job 2
+    // Serve line
     [Fact]
     public void RunningStopsAtTheServeLine()
     {
@@ -77,7 +77,7 @@ public class GameTests
         Assert.Equal(4, c.p2.transform.position.x);
     }
 
-    // Job 3
+    // Eye follows the shuttle
     [Fact]
     public void EyeTurnsTowardTheShuttleAboveAndBelow()
     {
@@ -89,7 +89,7 @@ public class GameTests
         Assert.Equal(-45, c.p1.eyeball.eulerAngles.z, 2);
     }
 
-    // Job 4
+    // Bot opponent
     [Fact]
     public void RightBotRerollsChasesTheShuttleAndSwingsBelowItsHitHeight()
     {
@@ -142,7 +142,7 @@ public class GameTests
         Assert.False(c.p2.swinganim.GetBool("swing"));
     }
 
-    // Job 5
+    // Racket hit
     [Fact]
     public void RacketSendsTheShuttleTowardPos2AtItsSpeed()
     {
@@ -178,7 +178,7 @@ public class GameTests
         Assert.True(c.shuttle.p2);
     }
 
-    // Job 6
+    // Serve and flight
     [Fact]
     public void ShuttleWaitsOnTheServersSpotAndTheFirstHitServesIt()
     {
@@ -202,7 +202,7 @@ public class GameTests
         Assert.Equal(0.5f, c.shuttle.GetComponent<Rigidbody2D>().velocity.x);
     }
 
-    // Job 7
+    // Rally scoring
     [Fact]
     public void ServeLandingOnTheRightGivesPlayer1ThePointAndTheServe()
     {
@@ -238,7 +238,7 @@ public class GameTests
         Assert.True(c.shuttle.p1serving);
     }
 
-    // Job 8
+    // Match win
     [Fact]
     public void Player1WinShowsTheScreenAndAdThenMovesToTheNextOpponent()
     {
@@ -269,7 +269,7 @@ public class GameTests
         Assert.Equal("0:0", c.score.scoretxt.text);
     }
 
-    // Job 9
+    // Bot ladder
     [Fact]
     public void ChangeBotShowsTheNextOpponentAndRecordsBotcleared()
     {
@@ -300,7 +300,7 @@ public class GameTests
         Assert.Equal("vs\nRookie", c.p2.vstext.text);
     }
 
-    // Job 10
+    // Hats
     [Fact]
     public void ChangeHatWearsAnUnlockedHat()
     {
@@ -324,7 +324,7 @@ public class GameTests
         Assert.False(c.p1.locked.activeSelf || c.p1.playerhats2[3].activeSelf);
     }
 
-    // Job 11
+    // Back key
     [Fact]
     public void EscapeShowsTheMenuAndHidesTheCourt()
     {
